@@ -7,7 +7,7 @@ public class GameMaster : MonoBehaviour {
 	public AudioSource aSource;
 	public AudioClip deathNoise;
     private PlayerGUI gui; 
-    private SwipeHandler player;
+    private PlayerMovement player;
 	private GameObject[] deathButtons;
 
 	public int foliageSpawned;
@@ -37,7 +37,7 @@ public class GameMaster : MonoBehaviour {
 		highScore = PlayerPrefs.GetFloat ("HighScore");
         totalDistTraveled = PlayerPrefs.GetFloat("total_dist");
         experience = PlayerPrefs.GetFloat("exp");
-		player = GameObject.FindGameObjectWithTag ("Player").GetComponent<SwipeHandler>();
+		player = GameObject.FindGameObjectWithTag ("Player").GetComponent<PlayerMovement>();
         gui = GameObject.FindGameObjectWithTag("GUICamera").GetComponent<PlayerGUI>();
         foliageSpawned = 0;
 		// Fixed size of 1000; xLoc and zLoc write past it after 1000 calls each.

@@ -9,7 +9,7 @@ public class LogBehavior : MonoBehaviour {
 	public Transform[] logPlaceHolders;
 	public bool isPlayer;
 	public GameObject player;
-	public SwipeHandler playerScript;
+	public PlayerMovement playerScript;
 	public int curLogHolder;
 	public bool goingLeft, goingRight;
 	private float speed, step;
@@ -29,22 +29,22 @@ public class LogBehavior : MonoBehaviour {
 		callPlayerEneter = true;
         firstFrame = true;
 		step = 100f;
-		// Speed comes from CarMovement; without it the log gets a time-based name and speed stays
+		// Speed comes from VehicleMovement; without it the log gets a time-based name and speed stays
 		// at zero.
-		if (GetComponent<CarMovement> () != null) {
-			speed = GetComponent<CarMovement> ().speed;
+		if (GetComponent<VehicleMovement> () != null) {
+			speed = GetComponent<VehicleMovement> ().speed;
 		} else {
 			transform.name = "Log " + (Time.time + Random.Range(0, 1000));
 			Debug.logger.Log (name + "is missing the script Car Movement");
 		}
 		player = GameObject.FindGameObjectWithTag ("Player");
-		playerScript = player.GetComponent<SwipeHandler> ();
+		playerScript = player.GetComponent<PlayerMovement> ();
 		isPlayer = false;
 	}
 	
 	// Update is called once per frame
 	void Update () {
-        // Travel direction is read once, on the first Update, from CarMovement's target.
+        // Travel direction is read once, on the first Update, from VehicleMovement's target.
         directionCheck ();
         if (playerScript != null) {
             // The player marks which log it rides by name, so two logs with the same name would
@@ -66,7 +66,7 @@ public class LogBehavior : MonoBehaviour {
 
 	void directionCheck(){
 		if (firstFrame) {
-			if (GetComponent<CarMovement>().targetPos.name == "LeftEnd") {
+			if (GetComponent<VehicleMovement>().targetPos.name == "LeftEnd") {
 					goingLeft = true;
 			} else {
 					goingRight = true;
@@ -82,7 +82,7 @@ public class LogBehavior : MonoBehaviour {
 		// Snaps to the holder nearest in z, which also sets pos from that holder's name.
 		curLogHolder = clostestBlock ();
 		dragPlayerEnter ();
-		playerScript = player.GetComponent<SwipeHandler>();
+		playerScript = player.GetComponent<PlayerMovement>();
 		playerScript.log = gameObject;
 	}
 

@@ -12,6 +12,7 @@ public class PlayerMovement : MonoBehaviour {
 	bool isGrounded, canMoveLeft, canMoveRight, canMoveForward, canMoveBack;
 	public bool checkLog = true;
 	public GameObject log;
+	public string logName;
 	public float rotationNumber, initalRotationOffset;
 	public int levelNum;
 	public float speed;
@@ -75,6 +76,7 @@ public class PlayerMovement : MonoBehaviour {
 		// Falling below -5 counts as death and pins the body at that height.
 		if (myTransform.position.y < -5) {
 			isDead = true;
+			gm.showRetryButton = true;
 			myTransform.position = new Vector3 (myTransform.position.x, -5, myTransform.position.z);
 		}
 		// Caps the height that artificialJumping can push the player to at 1.
@@ -91,6 +93,7 @@ public class PlayerMovement : MonoBehaviour {
 			// nothing is hit within 10, the last value is kept.
 			Ray ray = new Ray (new Vector3 (transform.position.x, transform.position.y + 1, transform.position.z), -Vector3.up);
 			if (Physics.Raycast (ray, out hit, 10)) {
+				logName = hit.transform.name;
 				if (hit.transform.tag == "Logs") {
 					onALog = true;
 				} else {
@@ -166,10 +169,13 @@ public class PlayerMovement : MonoBehaviour {
 		newPos.y += jumpHeight;
 		myTransform.position = newPos;
 			isGrounded = false;
+		checkLog = false;
+		logName = "";
 	}
 
 	void OnCollisionEnter(Collision other){
 		isGrounded = true;
+		checkLog = true;
 	}
 
 	/// <summary>
@@ -191,6 +197,7 @@ public class PlayerMovement : MonoBehaviour {
 		if (levelNum > 0) {
 		  	levelNum = 0;
 		}
+		if (levelNum == 0) { gui.levelcount++; }
 		artificialJumping ();
         spawnClass.spawnPlanePlayerBased(targetPos, levelNum, false);
 	}
