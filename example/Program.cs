@@ -63,7 +63,18 @@ public static class Program {
 		PlayerMovement pm = player.GetComponent<PlayerMovement> ();
 		float ahead = Engine.objects.Where (o => o.activeInHierarchy && o.GetComponent<DestroyPlane> () != null).Max (o => o.transform.position.x);
 		int shown = GameObject.FindGameObjectsWithTag ("DeathButton").Length;
-		Console.WriteLine ("player " + player.transform.position + (pm.onALog ? " on a log" : "") + (pm.isDead ? " DEAD" : "")
-			+ ", rows to x " + ahead + " | " + string.Join (" | ", GUI.drawn).Replace ('\n', ' ') + (shown > 0 ? " | death buttons: " + shown : ""));
+		float x = Mathf.Floor (player.transform.position.x) + 0.5f;
+		Console.WriteLine ("player " + player.transform.position + (pm.onALog ? " on a log" : "") + (pm.isDead ? " DEAD" : "") + " on " + row (x)
+			+ " | ahead " + row (x + 1) + " | rows to x " + ahead + " | " + string.Join (" | ", GUI.drawn).Replace ('\n', ' ') + (shown > 0 ? " | death buttons: " + shown : ""));
+	}
+
+	/// <summary>
+	/// The kind of row at x, with where its tree, its vehicles and a lit train light are.
+	/// </summary>
+	static string row (float x) {
+		GameObject[] here = Engine.objects.Where (o => o.activeInHierarchy && o.transform.position.x == x).ToArray ();
+		GameObject plane = here.FirstOrDefault (o => o.GetComponent<DestroyPlane> () != null);
+		return plane == null ? "nothing" : plane.name.Replace ("(Clone)", "") + string.Concat (here.Where (o => o.name == "Tree" || o.GetComponent<PlayerHit> () != null || o.GetComponent<Light> ()?.enabled == true)
+			.Select (o => ", " + o.name.Split (' ') [0] + " z " + o.transform.position.z.ToString ("0.0")));
 	}
 }

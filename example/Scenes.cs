@@ -101,7 +101,8 @@ public static class Scenes {
 	}
 
 	/// <summary>
-	/// Grass with a tree at z = 2 and a trigger on each side of it, tagged for the side it guards.
+	/// Grass with a tree at z = 2 and a trigger on each side of it, tagged for the side it guards and
+	/// on layer 2 (Ignore Raycast), so the player's cast down for logs passes through.
 	/// </summary>
 	static GameObject grass (Transform prefabs) {
 		GameObject r = row ("Grass", prefabs, 0);
@@ -116,6 +117,7 @@ public static class Scenes {
 	static void edge (string tag, GameObject r, float x, float z) {
 		GameObject e = box ("Edge " + tag, r.transform, new Vector3 (x, 0.5f, z), new Vector3 (0.6f, 1, 0.6f));
 		e.tag = tag;
+		e.layer = 2;
 		e.GetComponent<BoxCollider> ().isTrigger = true;
 	}
 
@@ -128,8 +130,8 @@ public static class Scenes {
 	}
 
 	/// <summary>
-	/// A row whose SpawnCars sends the vehicle from z = -7 to 7 (dir 1, toward LeftEnd) or back
-	/// (dir -1), with a barrier just past the end, clear of the row's box.
+	/// A row whose SpawnCars sends the vehicle from z = -8.5 to 8.5 (dir 1, toward LeftEnd) or
+	/// back (dir -1), where a barrier stands clear of the row's box.
 	/// </summary>
 	static GameObject lane (string name, Transform prefabs, GameObject vehicle, int dir, float minDelay, float maxDelay) {
 		GameObject r = row (name, prefabs, 0);
@@ -138,9 +140,9 @@ public static class Scenes {
 		s.vehicle = vehicle;
 		s.minDelay = minDelay;
 		s.maxDelay = maxDelay;
-		s.startPoint = box ("Start", r.transform, new Vector3 (0, y, -7 * dir), noBox).transform;
-		s.endPoint = box (dir > 0 ? "LeftEnd" : "RightEnd", r.transform, new Vector3 (0, y, 7 * dir), noBox).transform;
-		box ("Barrier", r.transform, new Vector3 (0, 0.5f, 8 * dir), new Vector3 (1, 2, 1)).AddComponent<BarrierDestroy> ();
+		s.startPoint = box ("Start", r.transform, new Vector3 (0, y, -8.5f * dir), noBox).transform;
+		s.endPoint = box (dir > 0 ? "LeftEnd" : "RightEnd", r.transform, new Vector3 (0, y, 8.5f * dir), noBox).transform;
+		box ("Barrier", r.transform, new Vector3 (0, 0.5f, 8.5f * dir), new Vector3 (1, 2, 1)).AddComponent<BarrierDestroy> ();
 		return r;
 	}
 
