@@ -447,7 +447,7 @@ namespace UnityEngine {
 		public static bool isMobilePlatform;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Ended }
 
 	public struct Touch {
 		public TouchPhase phase;
