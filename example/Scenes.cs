@@ -91,11 +91,10 @@ public static class Scenes {
 	}
 
 	/// <summary>
-	/// A row one unit deep across every lane, its top at y = 0; water is a thin trigger below the logs.
+	/// A row one unit deep across every lane, its top at y = 0.
 	/// </summary>
 	static GameObject row (string name, Transform parent, float x) {
-		GameObject r = box (name, parent, new Vector3 (x, -0.5f, 0), name == "Water" ? new Vector3 (1, 0.5f, 15) : rowSize);
-		r.GetComponent<BoxCollider> ().isTrigger = name == "Water";
+		GameObject r = box (name, parent, new Vector3 (x, -0.5f, 0), rowSize);
 		r.AddComponent<DestroyPlane> ();
 		return r;
 	}
@@ -147,7 +146,8 @@ public static class Scenes {
 	}
 
 	/// <summary>
-	/// Water whose logs carry three holders, "Holder 0" at the front in the direction of travel.
+	/// Water, a thin trigger below the logs, whose logs carry three holders, "Holder 0" at the front in
+	/// the direction of travel.
 	/// </summary>
 	static GameObject water (Transform prefabs, int dir) {
 		GameObject log = vehicle ("Log", "Logs", prefabs, -0.25f, new Vector3 (0.8f, 0.5f, 3));
@@ -157,6 +157,10 @@ public static class Scenes {
 		for (int i = 0; i < 3; i++) {
 			b.logPlaceHolders [i] = box ("Holder " + i, log.transform, new Vector3 (0, 0, (1 - i) * dir), noBox).transform;
 		}
-		return lane ("Water", prefabs, log, dir, 1, 2.5f);
+		GameObject r = lane ("Water", prefabs, log, dir, 1, 2.5f);
+		BoxCollider water = r.GetComponent<BoxCollider> ();
+		water.size = new Vector3 (1, 0.5f, 15);
+		water.isTrigger = true;
+		return r;
 	}
 }

@@ -297,8 +297,9 @@ namespace UnityEngine {
 			hit = new RaycastHit { distance = maxDistance };
 			foreach (Collider c in Engine.colliders ().Where (c => c.gameObject.layer != 2)) {
 				float near = 0, far = hit.distance;
+				Vector3 min = c.min, max = c.max;
 				for (int axis = 0; axis < 3 && near <= far; axis++) {
-					float from = ray.origin [axis], dir = ray.direction [axis], lo = c.min [axis], hi = c.max [axis];
+					float from = ray.origin [axis], dir = ray.direction [axis], lo = min [axis], hi = max [axis];
 					if (dir == 0) {
 						if (from < lo || from > hi) {
 							far = -1;
