@@ -470,7 +470,7 @@ namespace UnityEngine {
 	}
 
 	/// <summary>
-	/// Records what is drawn each frame; a Button returns true once when the host has clicked its text.
+	/// Records what is drawn each frame; a Button returns true when the host clicked its text that frame.
 	/// </summary>
 	public static class GUI {
 		public static List<string> drawn = new List<string> ();
@@ -596,6 +596,7 @@ namespace UnityEngine {
 			doomed.Clear ();
 			Input.released.Clear ();
 			Input.touches = new Touch [0];
+			GUI.click = null;
 			if (pending != null) {
 				int index = pending.Value;
 				pending = null;
