@@ -40,7 +40,7 @@ public class GameMaster : MonoBehaviour {
 		player = GameObject.FindGameObjectWithTag ("Player").GetComponent<PlayerMovement>();
         gui = GameObject.FindGameObjectWithTag("GUICamera").GetComponent<PlayerGUI>();
         foliageSpawned = 0;
-		// Fixed size of 1000; xLoc and zLoc write past it after 1000 calls each.
+		// Starts at 1000; xLoc and zLoc double it when full.
 		foliageLocX = new float[1000];
 		foliageLocZ = new float[1000];
 	}
@@ -57,6 +57,7 @@ public class GameMaster : MonoBehaviour {
     }
 
 	public void xLoc(float posX){
+		if (count1 == foliageLocX.Length) { System.Array.Resize (ref foliageLocX, count1 * 2); }
 		foliageLocX [count1] = posX;
 		count1++;
 		}
@@ -65,6 +66,7 @@ public class GameMaster : MonoBehaviour {
 	/// The int is stored in a float array, so z positions are kept whole.
 	/// </summary>
 	public void zLoc(int posZ){
+		if (count2 == foliageLocZ.Length) { System.Array.Resize (ref foliageLocZ, count2 * 2); }
 		foliageLocZ [count2] = posZ;
 		count2++;
 		}

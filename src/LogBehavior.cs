@@ -66,7 +66,7 @@ public class LogBehavior : MonoBehaviour {
 
 	void directionCheck(){
 		if (firstFrame) {
-			if (GetComponent<VehicleMovement>().targetPos.name == "LeftEnd") {
+			if (GetComponent<VehicleMovement>() != null && GetComponent<VehicleMovement>().targetPos.name == "LeftEnd") {
 					goingLeft = true;
 			} else {
 					goingRight = true;
