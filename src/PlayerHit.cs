@@ -9,10 +9,8 @@ public class PlayerHit : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		showButton = true;
-		GameObject gui2 = GameObject.FindGameObjectWithTag ("Player");
-		player = (PlayerMovement) gui2.GetComponent (typeof(PlayerMovement));
-		gui2 = GameObject.FindGameObjectWithTag ("GUICamera");		
-		gui = (PlayerGUI) gui2.GetComponent (typeof(PlayerGUI));
+		player = GameObject.FindGameObjectWithTag ("Player").GetComponent<PlayerMovement> ();
+		gui = GameObject.FindGameObjectWithTag ("GUICamera").GetComponent<PlayerGUI> ();
 		gm = Camera.main.GetComponent <GameMaster>();
 	}
 

@@ -73,8 +73,6 @@ namespace UnityEngine {
 			Engine.objects.Add (this);
 		}
 
-		public GameObject gameObject { get { return this; } }
-
 		public bool activeInHierarchy {
 			get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
@@ -144,10 +142,6 @@ namespace UnityEngine {
 		public string tag { get { return gameObject.tag; } }
 
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-
-		public Component GetComponent (Type type) {
-			return gameObject.GetComponent (type);
-		}
 
 		public T GetComponent<T> () where T : class {
 			return gameObject.GetComponent<T> ();
