@@ -22,13 +22,13 @@ public class GameMaster : MonoBehaviour {
     public string curRank, maxRank;
 	private float[] foliageLocX;
 	private float[] foliageLocZ;
-	private int count1, count2;
+	private int countX, countZ;
 	public bool isDead, showRetryButton;
 	private bool checkedOnce;
 	void Awake () {
 		deathButtons = GameObject.FindGameObjectsWithTag ("DeathButton");
 		for (int i = 0; i < deathButtons.Length; i++) {
-			deathButtons[i].gameObject.SetActive(false);
+			deathButtons[i].SetActive(false);
 		}
         // Missing keys come back as PlayerPrefs defaults, so a first run starts with zero score
         // and experience.
@@ -57,18 +57,18 @@ public class GameMaster : MonoBehaviour {
     }
 
 	public void xLoc(float posX){
-		if (count1 == foliageLocX.Length) { System.Array.Resize (ref foliageLocX, count1 * 2); }
-		foliageLocX [count1] = posX;
-		count1++;
+		if (countX == foliageLocX.Length) { System.Array.Resize (ref foliageLocX, countX * 2); }
+		foliageLocX [countX] = posX;
+		countX++;
 		}
 
 	/// <summary>
 	/// The int is stored in a float array, so z positions are kept whole.
 	/// </summary>
 	public void zLoc(int posZ){
-		if (count2 == foliageLocZ.Length) { System.Array.Resize (ref foliageLocZ, count2 * 2); }
-		foliageLocZ [count2] = posZ;
-		count2++;
+		if (countZ == foliageLocZ.Length) { System.Array.Resize (ref foliageLocZ, countZ * 2); }
+		foliageLocZ [countZ] = posZ;
+		countZ++;
 		}
 
     void checkScore() {
@@ -81,10 +81,10 @@ public class GameMaster : MonoBehaviour {
 			// it.
 			rankCase(currentScore);
 			for (int i = 0; i < deathButtons.Length; i++) {
-				deathButtons[i].gameObject.SetActive(true);
+				deathButtons[i].SetActive(true);
 			}
 			// One experience point per started 10 distance: a score of 25 gives ceil(2.5) = 3.
-			expGained = Mathf.Ceil((float)currentScore/10f);
+			expGained = Mathf.Ceil(currentScore/10f);
 			experience += expGained;
 			totalDistTraveled += currentScore;
 			PlayerPrefs.SetFloat ("total_dist", totalDistTraveled);
@@ -156,8 +156,6 @@ public class GameMaster : MonoBehaviour {
         PlayerPrefs.SetString("CurRank", s);
         if (currentScore > highScore) {
             PlayerPrefs.SetString("TopRank", s);
-        } else {
-
         }
     }
 
