@@ -13,7 +13,7 @@ public class LogBehavior : MonoBehaviour {
 	public int curLogHolder;
 	public bool goingLeft, goingRight;
 	private float speed, step;
-	private bool callPlayerEneter;
+	private bool callPlayerEnter;
     private bool firstFrame = true;
 	public enum logPositions{none, front, middle, back};
 	public logPositions pos;
@@ -26,7 +26,7 @@ public class LogBehavior : MonoBehaviour {
 	//	call once rather than put everything in start so you can reset anytime you want
 	void Init(){
 		pos = logPositions.none;
-		callPlayerEneter = true;
+		callPlayerEnter = true;
         firstFrame = true;
 		step = 100f;
 		// Speed comes from VehicleMovement; without it the log gets a time-based name and speed stays
@@ -53,13 +53,13 @@ public class LogBehavior : MonoBehaviour {
                 isPlayer = true;
                 dragPlayer ();
                 // Entry setup runs once per boarding; leaving the log re-arms it and clears pos.
-                if (callPlayerEneter) {
+                if (callPlayerEnter) {
                     PlayerEntered (GameObject.FindGameObjectWithTag ("Player"));
-                    callPlayerEneter = false;
+                    callPlayerEnter = false;
                 }
             } else {
                 pos = logPositions.none;
-                callPlayerEneter = true;
+                callPlayerEnter = true;
             }
         }
     }
@@ -80,7 +80,7 @@ public class LogBehavior : MonoBehaviour {
 		player = other;
 
 		// Snaps to the holder nearest in z, which also sets pos from that holder's name.
-		curLogHolder = clostestBlock ();
+		curLogHolder = closestBlock ();
 		dragPlayerEnter ();
 		playerScript = player.GetComponent<PlayerMovement>();
 		playerScript.log = gameObject;
@@ -100,7 +100,6 @@ public class LogBehavior : MonoBehaviour {
         // Only pulls toward a valid holder index 0 to 2, and not while pos is none.
         if(playerScript.isDead == false && (curLogHolder >= 0 && curLogHolder <= 2) && pos != logPositions.none){
             logTemp = logPlaceHolders[curLogHolder].transform.position;
-			Vector3 pPos = player.transform.position;
 			player.transform.position = Vector3.MoveTowards (player.transform.position, new Vector3(logTemp.x, player.transform.position.y, logTemp.z), step * Time.deltaTime);
 		}
 	}
@@ -109,10 +108,10 @@ public class LogBehavior : MonoBehaviour {
 	/// Swipe direction is turned into holder steps relative to travel direction; at either end of
 	/// the log the move is ignored.
 	/// </summary>
-	public void playerLogMovement(string name){
+	public void playerLogMovement(string direction){
 		// Example: on a right-moving log, "left" from middle goes to back and curLogHolder rises
 		// from 1 to 2.
-		if (name == "left") {
+		if (direction == "left") {
 			if (goingRight) {
 				switch (pos) {
 				case logPositions.back:
@@ -154,7 +153,7 @@ public class LogBehavior : MonoBehaviour {
 						break;
 				}
 			}
-		} else if (name == "right") {
+		} else if (direction == "right") {
 			if (goingRight) {
 				switch (pos) {
 					case logPositions.back:
@@ -199,32 +198,32 @@ public class LogBehavior : MonoBehaviour {
 		}
 	}
 
-	int clostestBlock(){		//	finds the closest block that the player needs to be dragged to
+	int closestBlock(){		//	finds the closest block that the player needs to be dragged to
 
 		// Start value of 100 means a holder further than 100 units away in z is never picked,
 		// leaving index 0.
 		float distanceToBlock = 100;
-		int BlockInTheEnd = 0;
+		int closestIndex = 0;
 
 		for (int i = 0; i < logPlaceHolders.Length; i++) {
-			float distt = Mathf.Abs(player.transform.position.z - logPlaceHolders [i].transform.position.z);
+			float dist = Mathf.Abs(player.transform.position.z - logPlaceHolders [i].transform.position.z);
 
-			if (distt < distanceToBlock) {
-				distanceToBlock = distt;
-				BlockInTheEnd = i;
+			if (dist < distanceToBlock) {
+				distanceToBlock = dist;
+				closestIndex = i;
 			}
 		}
 
-		Debug.Log ("closest placeholder name: " + logPlaceHolders [BlockInTheEnd].name);
-		firstLogPositionLen3 (logPlaceHolders [BlockInTheEnd].name);
-		return BlockInTheEnd;
+		Debug.Log ("closest placeholder name: " + logPlaceHolders [closestIndex].name);
+		firstLogPositionLen3 (logPlaceHolders [closestIndex].name);
+		return closestIndex;
 	}
 
 	/// <summary>
 	/// Holder names must be exactly "Holder 0" to "Holder 2"; any other name leaves pos unchanged.
 	/// </summary>
-	void firstLogPositionLen3(string i){
-		switch(i){
+	void firstLogPositionLen3(string holderName){
+		switch(holderName){
 		case "Holder 0":
 			pos = logPositions.front;
 			break;
