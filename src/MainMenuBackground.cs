@@ -9,12 +9,9 @@ public class MainMenuBackground : MonoBehaviour {
 	void Start () {
 		// Lays out spawnDist planes ahead along x, one unit apart, starting one step past this
 		// object.
-		Transform temp = transform;
-		GameObject spawmer = GameObject.FindGameObjectWithTag ("MainCamera");
-		spawnClass = spawmer.GetComponent <Spawn> ();
+		spawnClass = GameObject.FindGameObjectWithTag ("MainCamera").GetComponent <Spawn> ();
 		gm = Camera.main.GetComponent <GameMaster> ();
-		Vector3 newPos;
-		newPos = new Vector3 (temp.position.x, temp.position.y, temp.position.z);
+		Vector3 newPos = transform.position;
 		for (int i = 0; i < spawnDist; i++) {
 			newPos.x++;
 			spawnClass.spawnPlanePlayerBased (newPos, 0, true);

@@ -44,8 +44,7 @@ public class PlayerMovement : MonoBehaviour {
 		canMoveBack = canMoveForward = canMoveLeft = canMoveRight = true;
 		onALog = isDead = showGUI = false;
 		myTransform = transform;
-		GameObject spawmer = GameObject.FindGameObjectWithTag ("MainCamera");
-		spawnClass = spawmer.GetComponent <Spawn> ();
+		spawnClass = GameObject.FindGameObjectWithTag ("MainCamera").GetComponent <Spawn> ();
 		gm = Camera.main.GetComponent <GameMaster>();
         gui = GameObject.FindGameObjectWithTag("GUICamera").GetComponent<PlayerGUI>();
 		targetPos = myTransform.position;
