@@ -88,12 +88,8 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public Component GetComponent (Type type) {
-			return components.FirstOrDefault (type.IsInstanceOfType);
-		}
-
 		public T GetComponent<T> () where T : class {
-			return GetComponent (typeof (T)) as T;
+			return components.OfType<T> ().FirstOrDefault ();
 		}
 
 		public T GetComponentInChildren<T> () where T : class {
