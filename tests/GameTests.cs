@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The jobs through the scenes that the example builds. The engine's state is static, so all tests
+/// The game played through the scenes that the example builds. The engine's state is static, so all tests
 /// stay in this one class and run one at a time.
 /// </summary>
 public class GameTests {
